@@ -6,7 +6,6 @@
  * SetText or SetCData, so each value becomes the single child node of its value element. Element
  * order in the output follows call order, because every helper appends at the end of its parent.
  */
-using EvaDX11;
 using System.Xml;
 using System.Globalization;
 
