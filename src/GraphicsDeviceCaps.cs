@@ -19,11 +19,12 @@ namespace UiCore.Code
 
             try
             {
-                var factory = new EvaDotNet.DirectX.DXGI.Factory1();
-                var adapter = factory.EnumAdapters(0);
-
-                DxFeatureLevel = SupportedDxFeatureLevel(adapter);
-                m_resolutions = SupportedDxResolutions(adapter);
+                using (var factory = new EvaDotNet.DirectX.DXGI.Factory1())
+                using (var adapter = factory.EnumAdapters(0))
+                {
+                    DxFeatureLevel = SupportedDxFeatureLevel(adapter);
+                    m_resolutions = SupportedDxResolutions(adapter);
+                }
             }
             catch (EvaDotNet.DirectX.Exception)
             {
@@ -64,18 +65,19 @@ namespace UiCore.Code
                     FeatureLevel.Level_9_1
                 };
 	
-                var device = new EvaDotNet.DirectX.D3D11.Device(adapter, DriverType.Unknown, DeviceCreationFlags.None, featureLevels);
-
-                switch( device.FeatureLevel )
+                using (var device = new EvaDotNet.DirectX.D3D11.Device(adapter, DriverType.Unknown, DeviceCreationFlags.None, featureLevels))
                 {
-                    case FeatureLevel.Level_9_1: return new DxFeatureLevel(9,1);
-                    case FeatureLevel.Level_9_2: return new DxFeatureLevel(9,2);
-                    case FeatureLevel.Level_9_3: return new DxFeatureLevel(9,3);
-                    case FeatureLevel.Level_10_0: return new DxFeatureLevel(10,0);
-                    case FeatureLevel.Level_10_1: return new DxFeatureLevel(10,1);
-                    case FeatureLevel.Level_11_0: return new DxFeatureLevel(11,0);
-                    default: return new DxFeatureLevel(0,0);
-                };
+                    switch( device.FeatureLevel )
+                    {
+                        case FeatureLevel.Level_9_1: return new DxFeatureLevel(9,1);
+                        case FeatureLevel.Level_9_2: return new DxFeatureLevel(9,2);
+                        case FeatureLevel.Level_9_3: return new DxFeatureLevel(9,3);
+                        case FeatureLevel.Level_10_0: return new DxFeatureLevel(10,0);
+                        case FeatureLevel.Level_10_1: return new DxFeatureLevel(10,1);
+                        case FeatureLevel.Level_11_0: return new DxFeatureLevel(11,0);
+                        default: return new DxFeatureLevel(0,0);
+                    };
+                }
             }
             catch( EvaDotNet.DirectX.Exception )
             {
@@ -92,21 +94,23 @@ namespace UiCore.Code
                     return new List<Resolution>();
                 }
                 
-                var output = adapter.EnumOutpus(0);
-                if( output == null )
+                using (var output = adapter.EnumOutpus(0))
                 {
-                    return new List<Resolution>();
+                    if( output == null )
+                    {
+                        return new List<Resolution>();
+                    }
+
+                    var descriptions = output.GetDisplayModeList(Format.Format_R8G8B8A8_UNorm_SRGB, EnumModesFlags.Interlaced | EnumModesFlags.Scaling);
+                    var resSet = new HashSet<Resolution>(new ResolutionEqualityComparer());
+
+                    foreach( var desc in descriptions )
+                    {
+                        resSet.Add(new Resolution(desc.Width, desc.Height) );
+                    }
+
+                    return new List<Resolution>(resSet);    
                 }
-
-                var descriptions = output.GetDisplayModeList(Format.Format_R8G8B8A8_UNorm_SRGB, EnumModesFlags.Interlaced | EnumModesFlags.Scaling);
-                var resSet = new HashSet<Resolution>(new ResolutionEqualityComparer());
-
-                foreach( var desc in descriptions )
-                {
-                    resSet.Add(new Resolution(desc.Width, desc.Height) );
-                }
-
-                return new List<Resolution>(resSet);    
             }
             catch( EvaDotNet.DirectX.Exception )
             {

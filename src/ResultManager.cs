@@ -157,8 +157,8 @@ namespace UiCore.Code
             m_ResultPackage.CustomVersion = "0";
             m_ResultPackage.SystemInfoVersion = m_SystemInfoVersion;
             m_ResultPackage.SetUrl(ServerChoice.LOCALHOST, "http://127.0.0.1/receiver/3dm11");
-            m_ResultPackage.SetUrl(ServerChoice.NORB, "http://staging.example/receiver/3dm11");
-            m_ResultPackage.SetUrl(ServerChoice.DEFAULT, "http://results.example/receiver/3dm11");
+            m_ResultPackage.SetUrl(ServerChoice.NORB, "https://staging.example/receiver/3dm11");
+            m_ResultPackage.SetUrl(ServerChoice.DEFAULT, "https://results.example/receiver/3dm11");
         }
 
         private void ExtractOffLineInfo()

@@ -3,6 +3,7 @@
  * adapter that two environment variables describe, DIRECTX_STANDIN_FEATURE_LEVEL (the highest
  * feature level it supports, such as 10_1) and DIRECTX_STANDIN_DISPLAY_MODES (its display modes,
  * such as 1920x1080,1280x720). With no feature level set there is no adapter.
+ * Nothing is held, so Dispose releases nothing.
  */
 using System;
 using System.Collections.Generic;
@@ -36,8 +37,10 @@ namespace EvaDotNet.DirectX.DXGI
         public int Height;
     }
 
-    public class Factory1
+    public class Factory1 : IDisposable
     {
+        public void Dispose() { }
+
         public Adapter1 EnumAdapters(int index)
         {
             string level = Environment.GetEnvironmentVariable("DIRECTX_STANDIN_FEATURE_LEVEL");
@@ -51,8 +54,10 @@ namespace EvaDotNet.DirectX.DXGI
         }
     }
 
-    public class Adapter1
+    public class Adapter1 : IDisposable
     {
+        public void Dispose() { }
+
         private readonly List<ModeDescription> m_modes = new List<ModeDescription>();
 
         internal Adapter1(FeatureLevel highestFeatureLevel, string modes)
@@ -75,8 +80,10 @@ namespace EvaDotNet.DirectX.DXGI
         }
     }
 
-    public class Output
+    public class Output : IDisposable
     {
+        public void Dispose() { }
+
         private readonly List<ModeDescription> m_modes;
 
         internal Output(List<ModeDescription> modes)
@@ -114,8 +121,10 @@ namespace EvaDotNet.DirectX.D3D11
         None = 0
     }
 
-    public class Device
+    public class Device : IDisposable
     {
+        public void Dispose() { }
+
         public Device(DXGI.Adapter1 adapter, DriverType driverType, DeviceCreationFlags flags, FeatureLevel[] featureLevels)
         {
             foreach (FeatureLevel level in featureLevels)
