@@ -36,13 +36,13 @@ namespace UiCore.Code
             float gameTest2 = ExtractTestResult(Id.GameTest2);
             float gameTest3 = ExtractTestResult(Id.GameTest3);
             float gameTest4 = ExtractTestResult(Id.GameTest4);
-            float combinedTest1 = ExtractTestResult(Id.GameTest5);
-            float combinedTest2 = ExtractTestResult(Id.GameTest6);
+            float physicsTest = ExtractTestResult(Id.GameTest5);
+            float combinedTest = ExtractTestResult(Id.GameTest6);
 
             var node = m_xml.CreateElement("results");
             int graphicsScore = (int) (920 / (1 / gameTest1 + 1 / gameTest2 + 1 / gameTest3 + 1 / gameTest4));
-            int physicsScore = (int) (315 * combinedTest1);
-            int combinedScore = (int) (215 * combinedTest2);
+            int physicsScore = (int) (315 * physicsTest);
+            int combinedScore = (int) (215 * combinedTest);
             int overallScore = 0;
             string scoreChar = "";
 
@@ -91,35 +91,35 @@ namespace UiCore.Code
             scoreNodeFragment.InnerXml = scoreNode;
             node.AppendChild(scoreNodeFragment);
 
-            string scoreNodeFragment2 = "";
-            scoreNodeFragment2 += "<result>\n";
-            scoreNodeFragment2 += "    <name>GraphicsScore</name>\n";
-            scoreNodeFragment2 += "    <value unit=\"\">" + graphicsScore + "</value>\n";
-            scoreNodeFragment2 += "    <status>ok</status>\n";
-            scoreNodeFragment2 += "</result>\n";
-            XmlDocumentFragment scoreNodeFragment3 = m_xml.CreateDocumentFragment();
-            scoreNodeFragment3.InnerXml = scoreNodeFragment2;
-            node.AppendChild(scoreNodeFragment3);
+            string graphicsScoreNode = "";
+            graphicsScoreNode += "<result>\n";
+            graphicsScoreNode += "    <name>GraphicsScore</name>\n";
+            graphicsScoreNode += "    <value unit=\"\">" + graphicsScore + "</value>\n";
+            graphicsScoreNode += "    <status>ok</status>\n";
+            graphicsScoreNode += "</result>\n";
+            XmlDocumentFragment graphicsScoreNodeFragment = m_xml.CreateDocumentFragment();
+            graphicsScoreNodeFragment.InnerXml = graphicsScoreNode;
+            node.AppendChild(graphicsScoreNodeFragment);
 
-            string scoreNodeFragment4 = "";
-            scoreNodeFragment4 += "<result>\n";
-            scoreNodeFragment4 += "    <name>PhysicsScore</name>\n";
-            scoreNodeFragment4 += "    <value unit=\"\">" + physicsScore + "</value>\n";
-            scoreNodeFragment4 += "    <status>ok</status>\n";
-            scoreNodeFragment4 += "</result>\n";
-            XmlDocumentFragment scoreNodeFragment5 = m_xml.CreateDocumentFragment();
-            scoreNodeFragment5.InnerXml = scoreNodeFragment4;
-            node.AppendChild(scoreNodeFragment5);
+            string physicsScoreNode = "";
+            physicsScoreNode += "<result>\n";
+            physicsScoreNode += "    <name>PhysicsScore</name>\n";
+            physicsScoreNode += "    <value unit=\"\">" + physicsScore + "</value>\n";
+            physicsScoreNode += "    <status>ok</status>\n";
+            physicsScoreNode += "</result>\n";
+            XmlDocumentFragment physicsScoreNodeFragment = m_xml.CreateDocumentFragment();
+            physicsScoreNodeFragment.InnerXml = physicsScoreNode;
+            node.AppendChild(physicsScoreNodeFragment);
 
-            string scoreNodeFragment6 = "";
-            scoreNodeFragment6 += "<result>\n";
-            scoreNodeFragment6 += "    <name>CombinedScore</name>\n";
-            scoreNodeFragment6 += "    <value unit=\"\">" + combinedScore + "</value>\n";
-            scoreNodeFragment6 += "    <status>ok</status>\n";
-            scoreNodeFragment6 += "</result>\n";
-            XmlDocumentFragment scoreNodeFragment7 = m_xml.CreateDocumentFragment();
-            scoreNodeFragment7.InnerXml = scoreNodeFragment6;
-            node.AppendChild(scoreNodeFragment7);
+            string combinedScoreNode = "";
+            combinedScoreNode += "<result>\n";
+            combinedScoreNode += "    <name>CombinedScore</name>\n";
+            combinedScoreNode += "    <value unit=\"\">" + combinedScore + "</value>\n";
+            combinedScoreNode += "    <status>ok</status>\n";
+            combinedScoreNode += "</result>\n";
+            XmlDocumentFragment combinedScoreNodeFragment = m_xml.CreateDocumentFragment();
+            combinedScoreNodeFragment.InnerXml = combinedScoreNode;
+            node.AppendChild(combinedScoreNodeFragment);
 
             m_xml.SelectSingleNode("/benchmark").AppendChild(node);
         }
