@@ -108,8 +108,7 @@ namespace UiCore.Code
 
       // These two values are fixed rather than taken from Settings: IpcTimeout is always -1 and
       // EnableOnlineMessaging is always 0, and both are written through the int overload.
-      int ipc_timeout = -1;
-      AppendSetting(settings_element, Id.IpcTimeout, ipc_timeout);
+      AppendSetting(settings_element, Id.IpcTimeout, -1);
       AppendSetting(settings_element, Id.EnableOnlineMessaging, 0);
 
       return settings_element;
@@ -234,8 +233,7 @@ namespace UiCore.Code
 
       XmlElement valueElement = AppendChild(setting, "value");
       // Formats with the current culture, unlike the float and double overloads below.
-      string value_str = value.ToString();
-      SetText(valueElement, value_str);
+      SetText(valueElement, value.ToString());
     }
 
     void AppendSetting(XmlElement parent, string name, float value)
@@ -248,8 +246,7 @@ namespace UiCore.Code
       XmlElement valueElement = AppendChild(setting, "value");
       // Formatting with en-us fixes the decimal separator as a period, so 0.5 is written as "0.5"
       // whatever the machine's culture is.
-      string value_str = value.ToString(new CultureInfo("en-us"));
-      SetText(valueElement, value_str);
+      SetText(valueElement, value.ToString(new CultureInfo("en-us")));
     }
 
     void AppendSetting(XmlElement parent, string name, double value)
@@ -261,8 +258,7 @@ namespace UiCore.Code
 
       XmlElement valueElement = AppendChild(setting, "value");
       // Follows the same culture rule as the float overload.
-      string value_str = value.ToString(new CultureInfo("en-us"));
-      SetText(valueElement, value_str);
+      SetText(valueElement, value.ToString(new CultureInfo("en-us")));
     }
     
     void AppendSetting(XmlElement parent, string name, bool value)
@@ -274,8 +270,7 @@ namespace UiCore.Code
 
       XmlElement valueElement = AppendChild(setting, "value");
       // Booleans are written as 1 or 0, never as True or False.
-      string value_str = value ? "1" : "0";
-      SetText(valueElement, value_str);
+      SetText(valueElement, value ? "1" : "0");
     }
     
     void AppendSetting(XmlElement parent, string name, string value, bool use_cdata)

@@ -76,7 +76,7 @@ namespace UiCore.Code
                         case FeatureLevel.Level_10_1: return new DxFeatureLevel(10,1);
                         case FeatureLevel.Level_11_0: return new DxFeatureLevel(11,0);
                         default: return new DxFeatureLevel(0,0);
-                    };
+                    }
                 }
             }
             catch( EvaDotNet.DirectX.Exception )

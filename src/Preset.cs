@@ -31,7 +31,7 @@ namespace UiCore.Code
 
         public String NameId()
         {
-            return Id.Preset.ToString();
+            return Id.Preset;
         }
 
         public String TextValue()

@@ -153,8 +153,7 @@ namespace UiCore.Code
         {
             var sw = new StringWriter();
             m_xml.Save(sw);
-            string output = "\xFEFF" + sw.ToString();
-            return output;
+            return "\xFEFF" + sw.ToString();
         }
 
         public void Save(string filename)
@@ -164,11 +163,9 @@ namespace UiCore.Code
 
         private float ExtractTestResult(string testName)
         {
-            {
-                var node = m_xml.SelectSingleNode("//set[name=\""+testName+"\"]/workloads/workload/results/result/primary_result") as XmlElement;
-                if (node == null) return 0;
-                return Single.Parse(node.InnerXml, CultureInfo.GetCultureInfo("en-us").NumberFormat);
-            }
+            var node = m_xml.SelectSingleNode("//set[name=\""+testName+"\"]/workloads/workload/results/result/primary_result") as XmlElement;
+            if (node == null) return 0;
+            return Single.Parse(node.InnerXml, CultureInfo.GetCultureInfo("en-us").NumberFormat);
         }
     }
 }
